@@ -28,7 +28,7 @@ public class SplashManager : MonoBehaviour
 		Invoke ("SplashEnded",1.5f);
 
 		// A stored unlock token turns off both ads and the banner for this install.
-		if (ObscuredPrefs.GetString ("dsjQJoFn9767MKdsDpa7D") == "NO_ADS_UNLOCK_TOKEN") {
+		if (ObscuredPrefs.GetString ("dsjQJoFn9767MKdsDpa7D") == "fhJIO63Alknsd87SNb") {
 			NO_ADS = true;
 			showingBanner = false;
 		}
