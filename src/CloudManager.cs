@@ -100,7 +100,7 @@ public class CloudManager : MonoBehaviour {
     {
         switch(result) 
         {
-            case IOSDialogResult.YES: 
+            case IOSDialogResult.NO:
                 // The flag is set to the opposite of the choice first, because SwitchCloud inverts
                 // it, stores it and updates the label.
                 cloudEnabled = true;
@@ -108,7 +108,7 @@ public class CloudManager : MonoBehaviour {
 
                 Debug.Log ("User disabled iCloud");
                 break;
-            case IOSDialogResult.NO:
+            case IOSDialogResult.YES:
                 cloudEnabled = false;
                 SwitchCloud();
 
@@ -198,7 +198,7 @@ public class CloudManager : MonoBehaviour {
 
     void OnCloundDataChangedAction() 
     {
-        if (!inited || !cloudEnabled) return;
+        if (!cloudEnabled) return;
 
         // Only recorded here; AlertChanges shows the popup after the next successful init.
         dataChanged = true;
