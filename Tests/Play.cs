@@ -13,10 +13,14 @@ public class Play
 	public Host host;
 	readonly string scene;
 
-	public Play (string scene = Scenes.Splash)
+	readonly int seed;
+
+	/// <summary>Seed 18 lays a track that a run without steering climbs to 21 m before falling off.</summary>
+	public Play (string scene = Scenes.Splash, int seed = 18)
 	{
 		this.scene = scene;
-		host = new Host (dir, scene, 7);
+		this.seed = seed;
+		host = new Host (dir, scene, seed);
 	}
 
 	public Play Run (params string[] lines)
@@ -30,8 +34,22 @@ public class Play
 	public Play Relaunch ()
 	{
 		host.Quit ();
-		host = new Host (dir, scene, 7);
+		host = new Host (dir, scene, seed);
 		return this;
+	}
+
+	/// <summary>A run steered off the start piece, then the retry screen.</summary>
+	public Play Crash ()
+	{
+		return Run ("UI StartGame", "wait 0.1", "PlayerCar StartSteer_SX", "wait 3", "PlayerCar EndSteer", "wait 4");
+	}
+
+	public static CarDrive Car { get { return Get<CarDrive> ("PlayerCar"); } }
+	public static BGMusic Music { get { return Get<BGMusic> ("BGM"); } }
+
+	public static float Alpha (string hud)
+	{
+		return Get<UIPanel> (hud + "/Panel").alpha;
 	}
 
 	public static T Get<T> (string name) where T : Component

@@ -40,6 +40,7 @@ public static class Device
 		offline = false;
 		dialogs.Clear ();
 		GoogleMobileAd.IsInited = false;
+		GoogleMobileAdBanner.count = 0;
 		GoogleMobileAd.controller = new GoogleMobileAdController ();
 		UltimateMobileSettings.Instance = new UltimateMobileSettings ();
 		UM_InAppPurchaseManager.Reset ();

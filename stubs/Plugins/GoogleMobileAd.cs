@@ -29,7 +29,7 @@ public class GoogleMobileAdController
 
 public class GoogleMobileAdBanner
 {
-	static int count;
+	internal static int count;
 	public readonly int id = ++count;
 	public bool ShowOnLoad = true;
 	internal bool destroyed;

@@ -74,7 +74,7 @@ namespace UnityEngine
 		public float volume { get { return vol; } set { vol = Mathf.Clamp01 (value); } }
 
 		public bool isPlaying {
-			get { return playing && (loop || clip == null || Time.time < start + clip.length) || Time.time < oneShotEnd; }
+			get { return playing && Time.time >= start && (loop || clip == null || Time.time < start + clip.length) || Time.time < oneShotEnd; }
 		}
 
 		public void Play () { PlayDelayed (0); }
