@@ -190,6 +190,7 @@ public class JobTests
 		Assert.True (Play.Printed ("[dialog] Sky Driver: Have some feedback"));
 		Assert.False (Play.Music.loop.isPlaying);
 		p.Run ("answer REMIND");
+		Assert.False (Play.Printed ("[host]"));
 		Assert.Equal (0, Play.Pref ("HasRatedApp"));
 		Assert.Equal (0, Play.Pref ("PlayedGames"));
 	}

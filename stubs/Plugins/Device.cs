@@ -26,12 +26,13 @@ public static class Device
 		return true;
 	}
 
-	/// <summary>Answers the oldest open dialog; false when none is open or the word doesn't fit it.</summary>
+	/// <summary>Answers the newest open dialog, the one on top; false when none is open or the word doesn't fit it.</summary>
 	public static bool Answer (string word)
 	{
-		if (dialogs.Count == 0 || !dialogs[0] (word))
+		int top = dialogs.Count - 1;
+		if (top < 0 || !dialogs[top] (word))
 			return false;
-		dialogs.RemoveAt (0);
+		dialogs.RemoveAt (top);
 		return true;
 	}
 
