@@ -9,7 +9,13 @@ using Xunit;
 /// <summary>A launch of the game as the start makes it, on its own data folder.</summary>
 public class Play
 {
-	public readonly string dir = Path.Combine (Path.GetTempPath (), "skytest-" + Guid.NewGuid ().ToString ("N"));
+	static readonly string root = Path.Combine (Path.GetTempPath (), "skytest-" + Environment.ProcessId);
+	public readonly string dir = Path.Combine (root, Guid.NewGuid ().ToString ("N"));
+
+	static Play ()
+	{
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete (root, true);
+	}
 	public Host host;
 	readonly string scene;
 
