@@ -156,9 +156,6 @@ namespace UnityEngine
 		public static float Asin (float f) { return (float)Math.Asin (f); }
 		public static float Acos (float f) { return (float)Math.Acos (f); }
 		public static float Sqrt (float f) { return (float)Math.Sqrt (f); }
-		public static float Abs (float f) { return Math.Abs (f); }
-		public static float Min (float a, float b) { return Math.Min (a, b); }
-		public static float Max (float a, float b) { return Math.Max (a, b); }
 		public static int FloorToInt (float f) { return (int)Math.Floor (f); }
 		public static float Sign (float f) { return f >= 0 ? 1f : -1f; }
 		public static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
