@@ -272,9 +272,10 @@ public static class Scenes
 		Draw (shadow, new Material ("TrackShadow"));
 		TrackGen track = Add<TrackGen> (Obj ("TrackGenerator", null));
 		track.player = car;
+		GameObject straight = Piece ("Straight", 20, RoadWidth, 2, 0, 0, trackBase, trackLit, shadow);
 		track.trackPieces = new[] {
-			Piece ("Straight", 20, RoadWidth, 2, 0, 0, trackBase, trackLit, shadow),
-			Piece ("Straight", 20, RoadWidth, 2, 0, 0, trackBase, trackLit, shadow),
+			straight,
+			straight,
 			Piece ("Steep", 20, RoadWidth, 4, 0, 0, trackBase, trackLit, shadow),
 			track.SX_curve = Piece ("SX_curve", 24, 24, 0, 6, -45, trackBase, trackLit, shadow),
 			track.DX_curve = Piece ("DX_curve", 24, 24, 0, -6, 45, trackBase, trackLit, shadow)
