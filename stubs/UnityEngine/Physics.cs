@@ -201,17 +201,20 @@ namespace UnityEngine
 		{
 			List<Collider> own = new List<Collider> (Active<Collider> (rb.gameObject));
 			List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>> ();
+			List<Box> ownBoxes = own.ConvertAll (c => c.World ());
 			bool blocked = false;
 			foreach (Collider other in Active<Collider> (null)) {
 				if (own.Contains (other))
 					continue;
-				foreach (Collider mine in own) {
+				Box box = other.World ();
+				for (int i = 0; i < own.Count; i++) {
+					Collider mine = own[i];
 					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider> (mine, other);
-					if (Overlap (mine.World (), other.World (), 0)) {
+					if (Overlap (ownBoxes[i], box, 0)) {
 						blocked |= !mine.isTrigger && !other.isTrigger;
 						if (rb.contacts.Add (pair))
 							entered.Add (pair);
-					} else if (!Overlap (mine.World (), other.World (), 0.5f))
+					} else if (!Overlap (ownBoxes[i], box, 0.5f))
 						rb.contacts.Remove (pair);
 				}
 			}
