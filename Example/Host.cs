@@ -139,19 +139,29 @@ public class Host
 				pieces.Add (piece);
 		int near = 0;
 		for (int i = 1; i < pieces.Count; i++)
-			if (Vector3.Distance (Centre (pieces[i]), car.position) < Vector3.Distance (Centre (pieces[near]), car.position))
+			if (Vector3.Distance (Child (pieces[i], "Road").position, car.position) < Vector3.Distance (Child (pieces[near], "Road").position, car.position))
 				near = i;
+		Vector3 heading = Flat (car.right);
 		s.Append ("road ahead:");
-		for (int i = near; i < Math.Min (near + 4, pieces.Count); i++)
-			s.AppendFormat (" {0} {1:0} m", pieces[i].name, Vector3.Distance (pieces[i].position, car.position));
+		for (int i = near; i < Math.Min (near + 4, pieces.Count); i++) {
+			Vector3 exit = Flat (Child (pieces[i], "ExitHandle").position - car.position);
+			float bearing = Vector3.Angle (heading, exit) * Mathf.Sign (Vector3.Cross (heading, exit).y);
+			s.AppendFormat ("{0} {1} {2:0} m, exit {3:0} m {4:0}° {5}", i == near ? "" : ";", pieces[i].name,
+				Vector3.Distance (pieces[i].position, car.position), exit.magnitude, Math.Abs (bearing), bearing < 0 ? "left" : "right");
+		}
 		s.Append ("\n");
 	}
 
-	static Vector3 Centre (Transform piece)
+	static Vector3 Flat (Vector3 v)
+	{
+		return new Vector3 (v.x, 0, v.z);
+	}
+
+	static Transform Child (Transform piece, string name)
 	{
 		foreach (Transform child in piece)
-			if (child.name == "Road")
-				return child.position;
-		return piece.position;
+			if (child.name == name)
+				return child;
+		return piece;
 	}
 }

@@ -87,8 +87,9 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A track piece prefab: a road box whose top runs from the piece's origin to its exit, rising
-	/// by rise over length; the exit handle turns the next piece by turn degrees (negative is left).
+	/// A track piece prefab: a road box whose top runs from 1 m behind the piece's origin (so it
+	/// overlaps the piece before) to its exit, rising by rise over length; the exit handle turns the
+	/// next piece by turn degrees (negative is left).
 	/// </summary>
 	static GameObject Piece (string name, float length, float width, float rise, float exitZ, float turn, Material road, Material lit, GameObject shadow)
 	{
@@ -96,8 +97,8 @@ public static class Scenes
 		GameObject top = Obj ("Road", piece);
 		float angle = (float)Math.Atan2 (rise, length);
 		top.transform.localRotation = Quaternion.Euler (0, 0, angle * Mathf.Rad2Deg);
-		top.transform.localPosition = new Vector3 (length / 2, rise / 2, 0) - top.transform.up * 0.1f;
-		Box (top, RoadLayer, new Vector3 (new Vector3 (length, rise, 0).magnitude, 0.2f, width));
+		top.transform.localPosition = new Vector3 (length / 2, rise / 2, 0) - top.transform.up * 0.1f - top.transform.right * 0.5f;
+		Box (top, RoadLayer, new Vector3 (new Vector3 (length, rise, 0).magnitude + 1, 0.2f, width));
 		TrackMaterial material = Add<TrackMaterial> (piece);
 		material.mat = lit;
 		material.renderers = new[] { Draw (top, road) };
@@ -272,11 +273,11 @@ public static class Scenes
 		Draw (shadow, new Material ("TrackShadow"));
 		TrackGen track = Add<TrackGen> (Obj ("TrackGenerator", null));
 		track.player = car;
-		GameObject straight = Piece ("Straight", 20, RoadWidth, 2, 0, 0, trackBase, trackLit, shadow);
+		GameObject straight = Piece ("Straight", 20, RoadWidth, 1, 0, 0, trackBase, trackLit, shadow);
 		track.trackPieces = new[] {
 			straight,
 			straight,
-			Piece ("Steep", 20, RoadWidth, 4, 0, 0, trackBase, trackLit, shadow),
+			straight,
 			track.SX_curve = Piece ("SX_curve", 24, 24, 0, 6, -45, trackBase, trackLit, shadow),
 			track.DX_curve = Piece ("DX_curve", 24, 24, 0, -6, 45, trackBase, trackLit, shadow)
 		};

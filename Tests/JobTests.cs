@@ -45,42 +45,38 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J3_TheCarClimbsTheRoadShowsItsHeightAndTurnsWhenSteered ()
+	public void J3_SteeredFromTheScreenTheCarClimbsTheRoadThroughCurvesForAMinute ()
 	{
-		Play p = new Play ().Run ("wait 4", "UI StartGame", "wait 3");
+		Play p = new Play ().Run ("wait 4", "UI StartGame").Drive (60);
 		CarDrive car = Play.Car;
-		Assert.True (car.score > 3 && !car.fallDown);
+		Assert.True (car.score > 30 && !car.lost && !car.fallDown);
 		Assert.Equal (car.score + " mt", Play.Text ("MetersLabel"));
-		Transform track = GameObject.Find ("TrackGenerator").transform;
 		Assert.Equal ("TrackLit", Play.Get<Renderer> ("Road").sharedMaterial.name);
-		p.Run ("PlayerCar StartSteer_DX", "wait 0.3");
-		float heading = car.transform.eulerAngles.y;
-		Assert.InRange (heading, 10, 40);
-		p.Run ("PlayerCar EndSteer", "wait 0.3");
-		Assert.InRange (car.transform.eulerAngles.y - heading, 0, 8);
-		int pieces = 0, shadows = 0;
-		foreach (Transform t in track)
+		int pieces = 0, shadows = 0, curves = 0;
+		foreach (Transform t in GameObject.Find ("TrackGenerator").transform)
 			if (t.name == "Shadow")
 				shadows++;
+			else if (t.name.EndsWith ("_curve"))
+				curves++;
 			else
 				pieces++;
-		Assert.True (pieces >= 6 && shadows == pieces);
+		Assert.True (curves > 10 && shadows == pieces + curves);
 	}
 
 	[Fact]
 	public void J4_AFallEndsTheRunWithTheScoreARecordAndTheRetryScreen ()
 	{
-		Play p = new Play ().Run ("wait 4", "UI StartGame", "wait 12");
+		Play p = new Play ().Run ("wait 4", "UI StartGame", "wait 14");
 		Assert.True (Play.Car.lost && Play.Get<CameraManager> ("MainCamera").loose);
 		Assert.Equal (2, (int)Play.Music.phase);
 		Assert.Equal ("nature", Play.Music.ambient.clip.name);
-		Assert.Equal ("21", Play.Text ("ScoreNumber"));
+		Assert.Equal ("10", Play.Text ("ScoreNumber"));
 		Assert.Equal ("METERS", Play.Text ("ScoreLabel"));
 		Assert.True (Play.Alpha ("HUD_Retry") > 0.9f && Play.Alpha ("HUD_InGame") < 0.1f);
 		Assert.Equal ("NEW RECORD!", Play.Text ("NewRecordLabel"));
-		Assert.Equal (21, Play.Pref ("TopScore"));
+		Assert.Equal (10, Play.Pref ("TopScore"));
 		Assert.Equal (1, Play.Pref ("TimesPlayed"));
-		Assert.True (Play.Printed ("[games] sky_driver_top_score: 21 submitted"));
+		Assert.True (Play.Printed ("[games] sky_driver_top_score: 10 submitted"));
 		Assert.True (Play.Get<ParticleSystem> ("NewRecordParticles").isPlaying);
 		p.Run ("UI StartGame", "wait 1");
 		Assert.True (!Play.Car.lost && Play.Car.rigidbody.velocity.magnitude > 5 && Play.Alpha ("HUD_InGame") > 0.9f);
@@ -284,7 +280,7 @@ public class JobTests
 	[Fact]
 	public void J17_ImpactsPlayTheirParticleAndSoundAndRestartResetsThem ()
 	{
-		Play p = new Play ().Run ("wait 4", "UI StartGame", "wait 11");
+		Play p = new Play (seed: 13).Run ("wait 4", "UI StartGame", "wait 11");
 		ParticleSystem road = Play.Get<ParticleSystem> ("RoadImpact");
 		Assert.True (road.isPlaying);
 		Assert.Equal ("roadHit", road.audio.oneShot.name);

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
@@ -21,7 +23,7 @@ public class Play
 
 	readonly int seed;
 
-	/// <summary>Seed 18 lays a track that a run without steering climbs to 21 m before falling off.</summary>
+	/// <summary>Seed 18 lays a track that a run without steering climbs to 10 m before falling to the ground.</summary>
 	public Play (string scene = Scenes.Splash, int seed = 18)
 	{
 		this.scene = scene;
@@ -48,6 +50,16 @@ public class Play
 	public Play Crash ()
 	{
 		return Run ("UI StartGame", "wait 0.1", "PlayerCar StartSteer_SX", "wait 3", "PlayerCar EndSteer", "wait 4");
+	}
+
+	/// <summary>Steers as a player reading `show` would: toward the exit of the first piece whose exit is more than 10 m away, looking every 0.05 s.</summary>
+	public Play Drive (float seconds)
+	{
+		for (float t = 0; t < seconds; t += 0.05f) {
+			Match exit = Regex.Matches (host.Show (), @"exit (\d+) m (\d+)° (\w+)").First (m => int.Parse (m.Groups[1].Value) > 10);
+			Run (int.Parse (exit.Groups[2].Value) < 3 ? "PlayerCar EndSteer" : exit.Groups[3].Value == "left" ? "PlayerCar StartSteer_SX" : "PlayerCar StartSteer_DX", "wait 0.05");
+		}
+		return this;
 	}
 
 	public static CarDrive Car { get { return Get<CarDrive> ("PlayerCar"); } }
