@@ -120,7 +120,7 @@ public static class Scenes
 		RestartGame restart = Add<RestartGame> (ui);
 		CloudManager cloud = Add<CloudManager> (ui);
 		Add<RatingManager> (ui).version = 1;
-		Add<LeaderboardManager> (ui).leaderboardId = "sky_driver_top_score";
+		Add<LeaderboardManager> (ui).leaderboardId = "top_score";
 		PurchaseManager purchase = Add<PurchaseManager> (ui);
 		Add<AnalyticsManager> (ui);
 		AudioSource jingle = Add<AudioSource> (ui);
@@ -134,7 +134,7 @@ public static class Scenes
 
 		GameObject main = Hud ("HUD_Main", ui);
 		hud.topScoreMain = Label ("topScoreMain", main);
-		Add<TitleFloat> (Label ("Title", main, "SKY DRIVER").gameObject);
+		Add<TitleFloat> (Label ("Title", main, "GAME TITLE").gameObject);
 		GameObject mainTicker = Obj ("TickerPanel", main);
 		GameObject removeAds = Label ("BTN_RemoveAds", main, "Remove ads").gameObject;
 		GameObject restore = Label ("BTN_Restore", main, "Restore purchase").gameObject;

@@ -13,7 +13,7 @@ public class JobTests
 		Assert.Contains (GUI.drawn, d => d.StartsWith ("splash"));
 		p.Run ("wait 3");
 		Assert.DoesNotContain (GUI.drawn, d => d.StartsWith ("splash"));
-		Assert.Equal (4, Engine.log.FindAll (l => l.StartsWith ("[notify] \"Sky Driver")).Count);
+		Assert.Equal (4, Engine.log.FindAll (l => l.StartsWith ("[notify] \"")).Count);
 		Assert.True (Play.Printed ("[notify] all reminders cancelled") && Play.Printed ("[ads] init") && Play.Printed ("[games] connected"));
 		Assert.True (Play.Printed ("[ads] banner 1 requested"));
 		Assert.True (Play.Alpha ("HUD_Main") > 0.8f);
@@ -76,7 +76,7 @@ public class JobTests
 		Assert.Equal ("NEW RECORD!", Play.Text ("NewRecordLabel"));
 		Assert.Equal (10, Play.Pref ("TopScore"));
 		Assert.Equal (1, Play.Pref ("TimesPlayed"));
-		Assert.True (Play.Printed ("[games] sky_driver_top_score: 10 submitted"));
+		Assert.True (Play.Printed ("[games] top_score: 10 submitted"));
 		Assert.True (Play.Get<ParticleSystem> ("NewRecordParticles").isPlaying);
 		p.Run ("UI StartGame", "wait 1");
 		Assert.True (!Play.Car.lost && Play.Car.rigidbody.velocity.magnitude > 5 && Play.Alpha ("HUD_InGame") > 0.9f);
@@ -128,7 +128,7 @@ public class JobTests
 	public void J7_SocialButtonsSendAnEventAndOpenTheirPage ()
 	{
 		new Play ().Run ("wait 4", "UI SocialFacebook", "UI SocialTwitter", "UI SocialWebsite");
-		Assert.True (Play.Printed ("[analytics] event Sky Driver / Social / Going to Facebook / 1"));
+		Assert.True (Play.Printed ("/ Social / Going to Facebook / 1"));
 		Assert.True (Play.Printed ("[url] http://www.facebook.com/example-studio"));
 		Assert.True (Play.Printed ("[url] http://www.twitter.com/example-studio"));
 		Assert.True (Play.Printed ("[url] http://www.studio.example"));
@@ -183,7 +183,7 @@ public class JobTests
 		ObscuredPrefs.SetInt ("PlayedGames", 13);
 		ObscuredPrefs.SetInt ("TopScore", 50);
 		p.Run ("wait 4").Crash ();
-		Assert.True (Play.Printed ("[dialog] Sky Driver: Have some feedback"));
+		Assert.True (Play.Printed (": Have some feedback"));
 		Assert.False (Play.Music.loop.isPlaying);
 		p.Run ("answer REMIND");
 		Assert.False (Play.Printed ("[host]"));

@@ -48,7 +48,7 @@ public class RuleTests
 		ObscuredPrefs.SetInt ("TimesPlayed", before);
 		Play.Get<HUDManager> ("UI").EndGame ();
 		Assert.Equal (before + 1, Play.Pref ("TimesPlayed"));
-		Assert.Equal (sent, Play.Printed ("[analytics] event Sky Driver / Plays / Played 10 times"));
+		Assert.Equal (sent, Play.Printed ("/ Plays / Played 10 times"));
 	}
 
 	[Fact]
@@ -60,7 +60,7 @@ public class RuleTests
 		Assert.Equal ("Top score: 30 mt", Play.Text ("topScoreRetry"));
 		Assert.Null (GameObject.Find ("NewRecordLabel"));
 		Assert.Equal (30, Play.Pref ("TopScore"));
-		Assert.False (Play.Printed ("[games] sky_driver"));
+		Assert.False (Play.Printed ("[games] top_score"));
 		Assert.False (Play.Get<ParticleSystem> ("NewRecordParticles").isPlaying);
 	}
 
