@@ -74,6 +74,7 @@ public class JobTests
 		Assert.Equal ("METERS", Play.Text ("ScoreLabel"));
 		Assert.True (Play.Alpha ("HUD_Retry") > 0.9f && Play.Alpha ("HUD_InGame") < 0.1f);
 		Assert.Equal ("NEW RECORD!", Play.Text ("NewRecordLabel"));
+		Assert.Equal ("Top score: 10 mt", Play.Text ("topScoreMain"));
 		Assert.Equal (10, Play.Pref ("TopScore"));
 		Assert.Equal (1, Play.Pref ("TimesPlayed"));
 		Assert.True (Play.Printed ("[games] top_score: 10 submitted"));
@@ -206,6 +207,9 @@ public class JobTests
 		Assert.Equal (40, Play.Pref ("TopScore"));
 		Assert.Equal ("Top score: 40 mt", Play.Text ("topScoreMain"));
 		Assert.False (Play.Printed ("Enable iCloud"));
+		p.Run ("UI SwitchCloud");
+		Assert.Equal ("iCloud is [DD6666]OFF[-]", Play.Text ("CloudLabel"));
+		Assert.Equal ("false", ObscuredPrefs.GetString ("CloudSave"));
 	}
 
 	[Fact]

@@ -215,6 +215,26 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ParticleSound_SoundsSwitchedBackOnAreHeardAndTheGroundImpactHidesThreeSecondsAfterItsLastHit ()
+	{
+		Play p = new Play ().Run ("wait 4", "HUD_Settings SwitchSound");
+		ParticleSoundHeight ground = Play.Get<ParticleSoundHeight> ("GroundImpact");
+		ParticleSound road = Play.Get<ParticleSound> ("RoadImpact");
+		ground.Execute (5);
+		road.Execute ();
+		Assert.Equal (0, ground.audio.volume);
+		p.Run ("HUD_Settings SwitchSound", "wait 1");
+		ground.Execute (5);
+		road.Execute ();
+		Assert.Equal (1, ground.audio.volume);
+		Assert.Equal (1, road.audio.volume);
+		p.Run ("wait 1");
+		Assert.True (ground.gameObject.activeSelf);
+		p.Run ("wait 2.1");
+		Assert.False (ground.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void CameraManager_QualityDefaultsToLowStoredAndCycles ()
 	{
 		Play p = new Play ().Run ("wait 4");

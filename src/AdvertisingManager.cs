@@ -75,6 +75,10 @@ public class AdvertisingManager : MonoBehaviour
     {
 		HideBanner();
 
+        GoogleMobileAd.controller.removeEventListener("on_interstitial_ad_loaded", OnInterstisialsLoaded);
+        GoogleMobileAd.controller.removeEventListener("on_interstitial_ad_failed_loading", OnInterstitialFailedLoad);
+        GoogleMobileAd.controller.removeEventListener("on_interstitial_ad_left_application", OnInterstitialFailedLoad);
+        GoogleMobileAd.controller.removeEventListener("on_interstitial_ad_closed", OnInterstisialsClosed);
     }
 
     /// <summary>
@@ -174,8 +178,9 @@ public class AdvertisingManager : MonoBehaviour
             registerdBanners.Add(sceneBannerId, banner);
         }
         
-        // A banner that is not loaded yet is not shown here; CheckBanner keeps the house banner
-        // visible until the real one is on screen.
+        // A banner that is not loaded yet shows itself once loaded; CheckBanner keeps the house
+        // banner visible until the real one is on screen.
+        banner.ShowOnLoad = true;
         if (banner.IsLoaded && !banner.IsOnScreen)
         {
             banner.Show();

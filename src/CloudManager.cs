@@ -20,8 +20,6 @@ public class CloudManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        Destroy(this);
-
         if (ObscuredPrefs.GetString("CloudSave") == string.Empty)
         {
             cloudLabel.text = "iCloud is [DD6666]OFF[-]";

@@ -304,13 +304,14 @@ public class HUDManager : MonoBehaviour
 		var top = ObscuredPrefs.GetInt ("TopScore");
 		var score = (int)car.score;
 		
-		// On a new record the stored top score, leaderboard and analytics all receive the new
-		// score, and the retry label is swapped for the record label.
+		// On a new record the stored top score, main menu label, leaderboard and analytics all
+		// receive the new score, and the retry label is swapped for the record label.
 		if (score > top) {
 
 			topScoreRetry.gameObject.SetActive (false);
 			NewRecordLabel.SetActive (true);
 			ObscuredPrefs.SetInt ("TopScore", score);
+			top = score;
 
 			gameObject.GetComponent<LeaderboardManager> ().SubmitScore (score);
 			TrackScore (score);

@@ -42,8 +42,7 @@ public class ParticleSound : MonoBehaviour
 						canPlayParticle = false;
 						Invoke("ParticleReload", particleWait);
 				}
-			// Scales the volume on every call; with soundsOff 0 it stays unchanged.
-			audio.volume*=(1-settings.soundsOff);
+			audio.volume=1-settings.soundsOff;
 
 				CancelInvoke("DeactivateParticle");
 				Invoke("DeactivateParticle", 3);

@@ -49,7 +49,7 @@ public class ParticleSoundHeight : MonoBehaviour
 						Invoke("ParticleReload", particleWait);
 				}
 			
-			audio.volume*=(1-settings.soundsOff);
+			audio.volume=1-settings.soundsOff;
 
 				CancelInvoke("DeactivateParticle");
 				Invoke("DeactivateParticle", 3);
@@ -63,9 +63,6 @@ public class ParticleSoundHeight : MonoBehaviour
 		private void ParticleReload()
 		{
 				canPlayParticle = true;
-				// This object also hides when the particle cooldown ends, 0.5 seconds by default,
-				// before the 3 second deactivation.
-				gameObject.SetActive(false);
 		}
 		
 		private void DeactivateParticle()

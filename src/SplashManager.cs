@@ -121,28 +121,27 @@ public class SplashManager : MonoBehaviour
 	void CreateNotifications ()
 	{
 		var toFire = System.DateTime.Today.AddDays (3);
-		// Each reminder is set for 15:00 on its day, counted from today's midnight. For 3 days
-		// that is 3*86400 + 15*3600 = 313200 seconds.
+		// Each reminder is set for 15:00 on its day; its delay is counted from now.
 		toFire = new System.DateTime (toFire.Year, toFire.Month, toFire.Day, 15, 0, 0);
-		var timeString = toFire - System.DateTime.Today;
+		var timeString = toFire - System.DateTime.Now;
 		
 		UM_NotificationController.instance.ScheduleLocalNotification ("Sky Driver", "Your car is ready: how high can you drive?", (int)timeString.TotalSeconds);
 		
 		var toFire2 = System.DateTime.Today.AddDays (7);
 		toFire2 = new System.DateTime (toFire2.Year, toFire2.Month, toFire2.Day, 15, 0, 0);
-		var timeString2 = toFire2 - System.DateTime.Today;
+		var timeString2 = toFire2 - System.DateTime.Now;
 		
 		UM_NotificationController.instance.ScheduleLocalNotification ("Sky Driver", "The sky is waiting for you!", (int)timeString2.TotalSeconds);
 		
 		var toFire3 = System.DateTime.Today.AddDays (15);
 		toFire3 = new System.DateTime (toFire3.Year, toFire3.Month, toFire3.Day, 15, 0, 0);
-		var timeString3 = toFire3 - System.DateTime.Today;
+		var timeString3 = toFire3 - System.DateTime.Now;
 		
 		UM_NotificationController.instance.ScheduleLocalNotification ("Sky Driver", "Start your engine and reach the clouds!", (int)timeString3.TotalSeconds);
 		
 		var toFire4 = System.DateTime.Today.AddDays (30);
 		toFire4 = new System.DateTime (toFire4.Year, toFire4.Month, toFire4.Day, 15, 0, 0);
-		var timeString4 = toFire4 - System.DateTime.Today;
+		var timeString4 = toFire4 - System.DateTime.Now;
 		
 		UM_NotificationController.instance.ScheduleLocalNotification ("Sky Driver", "The clouds are missing you! Want to race again?", (int)timeString4.TotalSeconds);
 	}

@@ -18,6 +18,13 @@ public class GoogleMobileAdController
 		listeners[eventName] = old + handler;
 	}
 
+	public void removeEventListener (string eventName, Action handler)
+	{
+		Action old;
+		if (listeners.TryGetValue (eventName, out old))
+			listeners[eventName] = old - handler;
+	}
+
 	internal void Raise (string eventName)
 	{
 		Engine.Print ("[ads] " + eventName);
